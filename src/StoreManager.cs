@@ -1,0 +1,157 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.Purchasing.Security;
+
+public class StoreManager : MonoBehaviour, IStoreListener
+{
+	
+	private static IStoreController m_StoreController;          // The Unity Purchasing system.
+	private static IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
+
+	public  string noAdID = "noAds";
+    public string noAdID_iOS = "noAds";
+    public string noAdID_android = "no_ads_01";
+
+	public void InitializePurchasing()
+	{
+		// If we have already connected to Purchasing ...
+		if (IsInitialized())
+		{
+			// ... we are done here. 
+			return;
+		}
+			
+		// Create a builder, first passing in a suite of Unity provided stores.           
+		var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+
+        builder.AddProduct(noAdID, ProductType.NonConsumable, new IDs{
+            { noAdID_iOS, AppleAppStore.Name },
+            { noAdID_android, GooglePlay.Name }
+        });
+
+        UnityPurchasing.Initialize (this, builder);
+	}
+
+	public void BuyNoAds() {
+        BuyProductID(noAdID);
+	}
+
+	// Restore purchases previously made by this customer. Some platforms automatically restore purchases. Apple currently requires explicit purchase restoration for IAP.
+	public void RestorePurchases() {
+		// If Purchasing has not yet been set up ...
+		if (!IsInitialized()) {
+			// ... report the situation and stop restoring. Consider either waiting longer, or retrying initialization.
+			Debug.Log("RestorePurchases FAIL. Not initialized.");
+			return;
+		}
+
+		// If we are running on an Apple device ... 
+		if (Application.platform == RuntimePlatform.IPhonePlayer || 
+			Application.platform == RuntimePlatform.OSXPlayer) {
+			// ... begin restoring purchases
+			Debug.Log("RestorePurchases started ...");
+
+			// Fetch the Apple store-specific subsystem.
+			var apple = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
+			// Begin the asynchronous process of restoring purchases. Expect a confirmation response in 
+			// the Action<bool> below, and ProcessPurchase if there are previously purchased products to restore.
+			apple.RestoreTransactions((result) => {
+				// The first phase of restoration. If no more responses are received on ProcessPurchase then 
+				// no purchases are available to be restored.
+				Debug.Log("RestorePurchases continuing: " + result + ". If no further messages, no purchases available to restore.");
+			});
+		} else {
+			// We are not running on an Apple device. No work is necessary to restore purchases.
+			Debug.Log("RestorePurchases FAIL. Not supported on this platform. Current = " + Application.platform);
+		}
+	}
+
+
+	private bool IsInitialized()
+	{
+		// Only say we are initialized if both the Purchasing references are set.
+		return m_StoreController != null && m_StoreExtensionProvider != null;
+	}
+		
+
+	private void BuyProductID(string productId)
+	{
+		// If Purchasing has been initialized ...
+		try{
+			if (IsInitialized())
+			{
+				// ... look up the Product reference with the general product identifier and the Purchasing 
+				// system's products collection.
+				Product product = m_StoreController.products.WithID(productId);
+
+				// If the look up found a product for this device's store and that product is ready to be sold ... 
+				if (product != null && product.availableToPurchase) {
+
+					Debug.Log (string.Format ("Purchasing product asychronously: '{0}'", product.definition.id));
+					// ... buy the product. Expect a response either through ProcessPurchase or OnPurchaseFailed 
+					// asynchronously.
+					m_StoreController.InitiatePurchase (product);
+				}
+				// Otherwise ...
+				else {
+					// ... report the product look-up failure situation  
+					Debug.Log ("BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
+				}
+			}
+			// Otherwise ...
+			else {
+				// ... report the fact Purchasing has not succeeded initializing yet. Consider waiting longer or 
+				// retrying initiailization.
+				Debug.Log ("BuyProductID FAIL. Not initialized.");
+			}
+		}catch(System.Exception e){
+			Debug.Log("BuyProductID: FAIL. Exception during purchase. " + e);
+		}
+	}
+
+
+	//
+	// --- IStoreListener
+	//
+
+	public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+	{
+		// Purchasing has succeeded initializing. Collect our Purchasing references.
+		Debug.Log("OnInitialized: PASS");
+		
+		// Overall Purchasing system, configured with products for this application.
+		m_StoreController = controller;
+		// Store specific subsystem, for accessing device-specific store features.
+		m_StoreExtensionProvider = extensions;
+	}
+
+
+	public void OnInitializeFailed(InitializationFailureReason error)
+	{
+		// Purchasing set-up has not succeeded. Check error for reason. Consider sharing this reason with the user.
+		Debug.Log("OnInitializeFailed InitializationFailureReason:" + error);
+	}
+	
+	public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args) {
+		// The no-ads product has been purchased by this user.
+		if (string.Equals(args.purchasedProduct.definition.id, noAdID, System.StringComparison.Ordinal)) {
+			Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+
+			//enable no ads save 
+			SaveManager.NoAdsPurchased = true;
+
+			AdManager.HideAds();
+
+			AnalyticsManager.InAppPurchaseUsed(noAdID, 0.99m, "USD", args.purchasedProduct.receipt, null);
+		}
+		// Return a flag indicating whether this product has completely been received, or if the application needs 
+		// to be reminded of this purchase at next app launch. Is useful when saving purchased products to the cloud, and when that save is delayed.
+		return PurchaseProcessingResult.Complete;
+	}
+	
+	
+	public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason) {
+		// The product purchase failed for some reason. Consider informing the user of the failure reason.
+		Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
+	}
+}
