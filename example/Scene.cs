@@ -277,7 +277,8 @@ public class Scene
         for (int step = 1; step <= 6; step++)
         {
             p += step % 2 == 1 ? Vector3.forward : Vector3.right;
-            GameObject block = Block("Green_Block", go.transform, p, false);
+            // The power-up's block is solid, so that it still stands when the player comes back from the void.
+            GameObject block = step == 4 ? Block("Solid_Block", go.transform, p, true) : Block("Green_Block", go.transform, p, false);
             if (step == 6) template.exitPosition = block.transform;
             if (step == 2 || step == 4) Crystal(objects, p + Vector3.up);
             if (step == 4) template.powerupPositions.Add(block.transform);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's audio, which plays nothing: blank clips with a name and a length,
-// and sources that are playing until their clip's length has passed.
+// and sources that are playing until their clip's length has passed; Play prints the clip's name.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -22,6 +22,7 @@ namespace UnityEngine
         {
             if (clip == null) return;
             endTime = Time.realtimeSinceStartup + clip.length;
+            Debug.Log("Sound: " + clip.name);
         }
     }
 }

@@ -220,14 +220,22 @@ namespace UnityEngine
         internal static void Triggers()
         {
             var live = new List<Collider>();
+            var mins = new List<Vector3>();
+            var maxs = new List<Vector3>();
             foreach (Collider c in colliders)
-                if (c && c.enabled && c.gameObject.activeInHierarchy) live.Add(c);
+                if (c && c.enabled && c.gameObject.activeInHierarchy)
+                {
+                    c.Bounds(out Vector3 min, out Vector3 max);
+                    live.Add(c);
+                    mins.Add(min);
+                    maxs.Add(max);
+                }
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
                 {
                     Collider a = live[i], b = live[j];
-                    if ((a.isTrigger || b.isTrigger) && a.Overlaps(b)) now.Add(a.id < b.id ? (a, b) : (b, a));
+                    if ((a.isTrigger || b.isTrigger) && Collider.Overlap(mins[i], maxs[i], mins[j], maxs[j])) now.Add(a.id < b.id ? (a, b) : (b, a));
                 }
             HashSet<(Collider, Collider)> before = overlaps;
             overlaps = now;

@@ -12,12 +12,8 @@ namespace UnityEngine
 
         internal virtual void Bounds(out Vector3 min, out Vector3 max) { min = max = transform.position; }
 
-        internal bool Overlaps(Collider other)
-        {
-            Bounds(out Vector3 a0, out Vector3 a1);
-            other.Bounds(out Vector3 b0, out Vector3 b1);
-            return a0.x < b1.x && b0.x < a1.x && a0.y < b1.y && b0.y < a1.y && a0.z < b1.z && b0.z < a1.z;
-        }
+        internal static bool Overlap(Vector3 a0, Vector3 a1, Vector3 b0, Vector3 b1) =>
+            a0.x < b1.x && b0.x < a1.x && a0.y < b1.y && b0.y < a1.y && a0.z < b1.z && b0.z < a1.z;
     }
 
     public class BoxCollider : Collider
