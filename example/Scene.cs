@@ -178,7 +178,7 @@ public class Scene
         Block("Solid_Block Start", t, Vector3.zero, true);
         level.voidStartingPosition = Obj("VoidStartingPosition", t, VoidStart).transform;
         level.titleStrip = Obj("TitleStrip", t, Vector3.zero, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-        level.platformWaitTime = 0.6f;
+        level.platformWaitTime = 0.3f;
         level.platformShrinkingTime = 0.4f;
 
         // The tutorial: an inactive path from its start to the course's start block.
