@@ -286,6 +286,14 @@ public class JobTests : SceneTest
         SaveManager.Initialise();
         SaveManager.Sessions = 2;
         Start();
+        Transform powerup = scene.level.transform.FindChild("Powerup"), podest = scene.level.transform.FindChild("Podest");
+        powerup.gameObject.SetActive(true);
+        podest.gameObject.SetActive(true);
+        scene.ui.shopButtonPulsate.enabled = true;
+        Do("wait 0.3");
+        Assert.NotEqual(0f, powerup.position.y);
+        Assert.NotEqual(0f, podest.GetComponent<Podest>().emissionHalo.transform.eulerAngles.y);
+        Assert.NotEqual(Vector3.one, scene.ui.shopButtonPulsate.transform.localScale);
         Transform menu = scene.ui.mainMenu.transform;
         Assert.Equal(443.75f, ((RectTransform)menu.FindChild("CrystalIcon")).anchoredPosition.x, 3);
         Assert.NotEqual(Vector3.one, menu.FindChild("Logo").localScale);
