@@ -11,16 +11,6 @@ public class JobTests : SceneTest
 {
     static T Find<T>() where T : Component => (T)Object.FindObjectOfType(typeof(T));
 
-    /// <summary>Places a template of the given tier at a point and starts its objects.</summary>
-    static LevelTemplate Activate(Transform tier, Vector3 at)
-    {
-        var template = tier.GetChild(0).GetComponent<LevelTemplate>();
-        template.gameObject.SetActive(true);
-        template.transform.position = at;
-        template.Initialise();
-        return template;
-    }
-
     void DieByFalling() => Do("a", "wait 3");
 
     [Fact]

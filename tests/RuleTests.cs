@@ -214,9 +214,7 @@ public class RuleTests : SceneTest
     public void ObstaclesMoveAsSetAndBlownUpOnesComeBackOnReset()
     {
         Start();
-        var template = scene.level.impossibleLevels.GetChild(0).GetComponent<LevelTemplate>();
-        template.gameObject.SetActive(true);
-        template.Initialise();
+        LevelTemplate template = Activate(scene.level.impossibleLevels, Vector3.zero);
         Transform objects = template.levelObjectsContainer;
         Transform jumping = objects.FindChild("jumping"), rolling = objects.FindChild("rolling"), stomper = objects.FindChild("stomper");
         Vector3 j0 = jumping.position, r0 = rolling.position, s0 = stomper.position;
@@ -237,9 +235,7 @@ public class RuleTests : SceneTest
     public void SpikesRiseAndFallWhileTheirTemplateRuns()
     {
         Start();
-        var template = scene.level.mediumLevels.GetChild(0).GetComponent<LevelTemplate>();
-        template.gameObject.SetActive(true);
-        template.Initialise();
+        LevelTemplate template = Activate(scene.level.mediumLevels, Vector3.zero);
         Transform spike = template.levelObjectsContainer.FindChild("spike");
         float y = spike.position.y;
         Engine.Run(0.5f);

@@ -55,6 +55,16 @@ public abstract class SceneTest : IDisposable
     protected string Output => output.ToString();
     protected Vector3 PlayerAt => scene.player.transform.position;
 
+    /// <summary>Places the first template of a tier at a point and starts its objects.</summary>
+    protected static LevelTemplate Activate(Transform tier, Vector3 at)
+    {
+        var template = tier.GetChild(0).GetComponent<LevelTemplate>();
+        template.gameObject.SetActive(true);
+        template.transform.position = at;
+        template.Initialise();
+        return template;
+    }
+
     /// <summary>Puts an obstacle on the player, as meeting it does.</summary>
     protected void Meet(Component obstacle)
     {

@@ -18,8 +18,6 @@ namespace SmartLocalization
 
         public event ChangeLanguageEventHandler OnChangeLanguage;
 
-        public string CurrentlyLoadedLanguage { get; private set; }
-
         /// <summary>Made on first use, on an object of its own, with English loaded.</summary>
         public static LanguageManager Instance
         {
@@ -44,7 +42,6 @@ namespace SmartLocalization
                 int i = line.IndexOf('=');
                 if (i > 0) texts[line.Substring(0, i).Trim()] = line.Substring(i + 1);
             }
-            CurrentlyLoadedLanguage = code;
         }
 
         /// <summary>The system UI language when a file exists for it, else English.</summary>

@@ -35,8 +35,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
     }
 
     public static class Physics
@@ -56,7 +54,7 @@ namespace UnityEngine
                 if (Enter(origin, d, min, max, out float t) && t <= maxDistance && t < best)
                 {
                     best = t;
-                    hit = new RaycastHit { collider = c, distance = t, point = origin + d * t };
+                    hit = new RaycastHit { collider = c };
                 }
             }
             return hit.collider != null;

@@ -25,7 +25,6 @@ namespace UnityEngine
         public void SetFloat(string property, float value) { floats[property] = value; }
         public float GetFloat(string property) => floats.TryGetValue(property, out float f) ? f : 0f;
         public void SetColor(string property, Color value) { colors[property] = value; }
-        public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : new Color(0, 0, 0, 0);
     }
 
     public class Texture : Object
@@ -49,8 +48,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = texture.name };
     }
 
     public class Mesh : Object { }
