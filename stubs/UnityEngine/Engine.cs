@@ -266,9 +266,10 @@ namespace UnityEngine
                 if (copy is Collider col) col.id = Collider.nextId++;
                 go.components.Add(copy);
                 map[c] = copy;
+                bool wasLoading = loading;
                 loading = true;
                 Added(copy);
-                loading = false;
+                loading = wasLoading;
             }
             foreach (Transform child in source.transform) Copy(child.gameObject, go.transform, map);
             go.SetActiveRaw(source.activeSelf);
