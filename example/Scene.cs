@@ -28,7 +28,6 @@ public class Scene
     static readonly Color Clear = new Color(1, 1, 1, 0);
 
     Material greenMaterial, solidMaterial, stompMaterial, gradientMaterial;
-    List<Transform> powerups = new List<Transform>();
 
     public static Scene Build()
     {
@@ -219,11 +218,9 @@ public class Scene
         hover.movementAmmount = new Vector3(0, 0.1f, 0);
         hover.frekvency = 3f;
         pu.SetActive(false);
-        powerups.Add(pu.transform);
         GameObject podest = MakePodest("Podest", t, Vector3.zero);
         podest.SetActive(false);
-        powerups.Add(podest.transform);
-        level.powerups = powerups;
+        level.powerups = new List<Transform> { pu.transform, podest.transform };
 
         for (int i = 1; i <= 3; i++) Template(level.easyLevels, "Easy " + i, "pyramid");
         for (int i = 1; i <= 2; i++) Template(level.mediumLevels, "Medium " + i, "jumping", "spike");
@@ -266,13 +263,19 @@ public class Scene
     /// <summary>A course piece: six hops alternating +Z and +X from the template's origin (the last
     /// template's exit), a crystal on the 2nd and 4th blocks, a power-up place on the 4th, and each
     /// obstacle on a side branch off the 1st, 3rd and 5th blocks (one wrong hop away).</summary>
+    static LevelTemplate NewTemplate(Transform parent, string name)
+    {
+        var template = Obj(name, parent, Vector3.zero).AddComponent<LevelTemplate>();
+        template.levelObjectsContainer = Obj("Objects", template.transform, Vector3.zero).transform;
+        template.powerupPositions = new List<Transform>();
+        return template;
+    }
+
     LevelTemplate Template(Transform parent, string name, params string[] obstacles)
     {
-        GameObject go = Obj(name, parent, Vector3.zero);
-        var template = go.AddComponent<LevelTemplate>();
-        Transform objects = Obj("Objects", go.transform, Vector3.zero).transform;
-        template.levelObjectsContainer = objects;
-        template.powerupPositions = new List<Transform>();
+        LevelTemplate template = NewTemplate(parent, name);
+        GameObject go = template.gameObject;
+        Transform objects = template.levelObjectsContainer;
         Vector3 p = Vector3.zero;
         for (int step = 1; step <= 6; step++)
         {
@@ -297,11 +300,9 @@ public class Scene
     /// <summary>A void level: no exit; crystals on a short path, and a podest back at its end.</summary>
     void VoidTemplate(Transform parent, string name)
     {
-        GameObject go = Obj(name, parent, Vector3.zero);
-        var template = go.AddComponent<LevelTemplate>();
-        Transform objects = Obj("Objects", go.transform, Vector3.zero).transform;
-        template.levelObjectsContainer = objects;
-        template.powerupPositions = new List<Transform>();
+        LevelTemplate template = NewTemplate(parent, name);
+        GameObject go = template.gameObject;
+        Transform objects = template.levelObjectsContainer;
         Vector3 p = Vector3.zero;
         Block("Solid_Block Void", go.transform, p, true);
         for (int step = 1; step <= 4; step++)

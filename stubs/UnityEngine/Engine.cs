@@ -302,15 +302,5 @@ namespace UnityEngine
                     }
             }
         }
-
-        internal static RectTransform MakeRect(GameObject go)
-        {
-            if (go.transform is RectTransform r) return r;
-            r = new RectTransform { gameObject = go };
-            r.TakeOver(go.transform);
-            go.components[go.components.IndexOf(go.transform)] = r;
-            go.transform = r;
-            return r;
-        }
     }
 }

@@ -56,7 +56,7 @@ namespace UnityEngine
         bool active = true;
 
         public string tag = "Untagged";
-        public Transform transform { get; internal set; }
+        public Transform transform { get; }
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -87,7 +87,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform)) return Engine.MakeRect(this);
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (GetComponent(r.type) == null) AddComponent(r.type);
             var c = (Component)Activator.CreateInstance(type, true);

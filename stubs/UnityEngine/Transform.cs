@@ -9,7 +9,7 @@ namespace UnityEngine
     public class Transform : Component, IEnumerable
     {
         Transform parentTransform;
-        internal List<Transform> children = new List<Transform>();
+        internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
@@ -78,15 +78,6 @@ namespace UnityEngine
             localPosition = source.localPosition;
             localRotation = source.localRotation;
             localScale = source.localScale;
-        }
-
-        internal void TakeOver(Transform old)
-        {
-            CopyLocal(old);
-            parentTransform = old.parentTransform;
-            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(old)] = this;
-            children = old.children;
-            foreach (Transform c in children) c.parentTransform = this;
         }
     }
 

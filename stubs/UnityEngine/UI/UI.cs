@@ -1,9 +1,8 @@
 // Stand-in for Unity's UI package (UnityEngine.UI), which draws nothing: graphics with a colour,
-// images with a sprite, texts with a string and font size, sliders, scroll rects and masks. Each
-// needs a RectTransform, as in Unity.
+// images with a sprite, texts with a string and font size, sliders, scroll rects and masks. Their
+// objects are made with a RectTransform, as in Unity.
 namespace UnityEngine.UI
 {
-    [RequireComponent(typeof(RectTransform))]
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
@@ -22,7 +21,6 @@ namespace UnityEngine.UI
         public int fontSize = 14;
     }
 
-    [RequireComponent(typeof(RectTransform))]
     public class Slider : Behaviour
     {
         float current;
@@ -32,9 +30,7 @@ namespace UnityEngine.UI
         public float value { get { return current; } set { current = Mathf.Clamp(value, minValue, maxValue); } }
     }
 
-    [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : Behaviour { }
 
-    [RequireComponent(typeof(RectTransform))]
     public class Mask : Behaviour { }
 }
