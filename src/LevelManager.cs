@@ -169,11 +169,11 @@ public class LevelManager : MonoBehaviour
 			activeTemplates[0].ResetTemplate();
 			string parent = activeTemplates[0].transform.parent.name;
 			// A retired template returns to the pool only if it belongs to the current difficulty,
-			// so templates from an earlier tier never come back after a tier change. Impossible
-			// templates are never returned, so that pool only shrinks.
+			// so templates from an earlier tier never come back after a tier change.
 			if ((generatorState == GeneratorState.Easy && parent == easyLevels.name) ||
 				(generatorState == GeneratorState.Medium && parent == mediumLevels.name) ||
-				(generatorState == GeneratorState.Hard && parent == hardLevels.name))
+				(generatorState == GeneratorState.Hard && parent == hardLevels.name) ||
+				(generatorState == GeneratorState.Impossible && parent == impossibleLevels.name))
 			{
 				inactiveTemplates.Add(activeTemplates[0]);
 			}

@@ -399,8 +399,10 @@ public class PlayerManager : HopCharacter
 
 		CameraManager.Instance.MoveToOriginalPosition();
 
-		// Assumes podest was set by the Teleport trigger; without it this throws.
-		podest.EnableEmission();
+		if (podest)
+		{
+			podest.EnableEmission();
+		}
 		podest = null;
 
 		SaveManager.Void++;

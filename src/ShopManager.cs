@@ -41,7 +41,7 @@ public class ShopManager : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 			{
 				item.localScale = Vector2.Lerp(originalScale, originalScale * maxScale, 1f - Mathf.Abs(item.position.x - zeroPos)/scaleZone);
 			}else{
-				item.sizeDelta = originalScale;
+				item.localScale = originalScale;
             }
 		}
 

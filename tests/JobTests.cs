@@ -155,7 +155,7 @@ public class JobTests : SceneTest
         Assert.Equal(30, SaveManager.Coins);
         Assert.Contains("RewardNotification: +30", Screen);
         Do("click share");
-        Assert.Contains("Share sheet: \"I am hopping over the void, My best is 1 points #hopping! Can you beat it?\" https://play.google.com/store/apps/details?id=YOUR_ANDROID_PACKAGE_NAME (screenshot attached)", Output);
+        Assert.Contains("Share sheet: \"I am hopping over the void, I scored 1 points this run #hopping! Can you beat it?\" https://play.google.com/store/apps/details?id=YOUR_ANDROID_PACKAGE_NAME (screenshot attached)", Output);
         Do("click restart", "wait 1");
         Assert.Contains("MenuBest: Best: 1\nMenuCrystals: 30 x", Screen);
     }
@@ -315,6 +315,8 @@ public class JobTests : SceneTest
         Assert.Equal(1f, blocks.GetFloat("_Blend"));
         Do("v", "wait 1");
         Assert.Equal(new Vector3(100, 1, 100), PlayerAt);
+        Do("v", "wait 1", "a");
+        Assert.Equal(new Vector3(0, 1, 1), PlayerAt);
     }
 
     [Fact]

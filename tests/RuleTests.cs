@@ -100,6 +100,16 @@ public class RuleTests : SceneTest
     }
 
     [Fact]
+    public void RetiredImpossibleTemplatesGoBackToThePoolToo()
+    {
+        Start();
+        Do("click play");
+        for (int i = 0; i < 6; i++) Spawn();
+        // Six impossible templates last for twelve more spawns only if retired ones come back.
+        for (int i = 0; i < 12; i++) Assert.Equal("Impossible", Spawn());
+    }
+
+    [Fact]
     public void VoidTemplatesDoNotRepeatUntilAllAreUsed()
     {
         Start();
@@ -166,6 +176,20 @@ public class RuleTests : SceneTest
         SaveManager.ShopData = "21011";
         Restart();
         Assert.Equal("200", SaveManager.ShopData);
+    }
+
+    [Fact]
+    public void AShopItemLeavingTheZoneIsBackAtItsScaleAndSize()
+    {
+        Start();
+        Do("click shop");
+        var item = (RectTransform)scene.shop.container.GetChild(1);
+        Vector2 size = item.sizeDelta;
+        Do("drag -300");
+        Assert.Equal(1.3f, item.localScale.x, 2);
+        Do("drag 300");
+        Assert.Equal((1f, 1f), (item.localScale.x, item.localScale.y));
+        Assert.Equal(size, item.sizeDelta);
     }
 
     [Fact]
