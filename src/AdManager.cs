@@ -44,12 +44,14 @@ public class AdManager : MonoBehaviour
 		return HZInterstitialAd.IsAvailable();
 	}
 
-	public static void ShowVideoAd(){
+	public static bool ShowVideoAd(){
+		if (!HZIncentivizedAd.IsAvailable()) return false;
 		HZIncentivizedAd.Show();
 		HZIncentivizedAd.Fetch();
 		noInterstitialAd = 0;
 		noVideoAd = 0;
 		AnalyticsManager.VideoAdPlayed ();
+		return true;
 	}
 
 	public static void ShowInterstitialAd(){

@@ -273,9 +273,9 @@ public class LevelManager : MonoBehaviour
 		nextPosition = template.exitPosition.position;
 		activeTemplates.Add(template);
 		spawnedTemplates++;
-		// Range(0, 100) gives 0..99 and the test uses <=, so a chance of 10 passes on 11 of 100
+		// Range(0, 100) gives 0..99 and the test uses <, so a chance of 10 passes on 10 of 100
 		// values.
-		if (Random.Range(0, 100) <= powerupSpawningChance && powerups.Count > 0 && template.powerupPositions.Count > 0)
+		if (Random.Range(0, 100) < powerupSpawningChance && powerups.Count > 0 && template.powerupPositions.Count > 0)
 		{
 			template.PlacePowerup(powerups[0]);
 			powerups.RemoveAt(0);
@@ -467,7 +467,7 @@ public class LevelManager : MonoBehaviour
 		Vector3 startingScale = crystal.localScale;
 		Vector3 endScale = new Vector3(0.25f, 0.25f, 0.25f);
 		float i = 0f;
-		float rate = 1f / platformShrinkingTime;
+		float rate = 1f / time;
 		while (i < 1.0f)
 		{
 			i += Time.deltaTime * rate;
@@ -481,7 +481,7 @@ public class LevelManager : MonoBehaviour
 		Color32 startingColor = new Color32(255, 255, 255, 255);
 		Color32 endColor = new Color32(255, 255, 255, 0);
 		float i = 0f;
-		float rate = 1f / platformShrinkingTime;
+		float rate = 1f / time;
 		while (i < 1.0f)
 		{
 			i += Time.deltaTime * rate;
@@ -494,7 +494,7 @@ public class LevelManager : MonoBehaviour
 	{
 		Vector3 startingPosition = item.localPosition;
 		float i = 0f;
-		float rate = 1f / platformShrinkingTime;
+		float rate = 1f / time;
 		while (i < 1.0)
 		{
 			i += Time.deltaTime * rate;

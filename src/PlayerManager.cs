@@ -85,6 +85,7 @@ public class PlayerManager : HopCharacter
 		{
 			powerUpSlider.SetActive (true);
 			isInvincible = true;
+			StopCoroutine ("InvincibleEffect");
 			StartCoroutine ("InvincibleEffect");
 		}
 		else if (Input.GetKeyDown(KeyCode.V))
@@ -136,6 +137,7 @@ public class PlayerManager : HopCharacter
             SocialManager.ReportAchievement(Achievement.Type.powerup, SaveManager.Powerup);
 
 			isInvincible = true;
+			StopCoroutine ("InvincibleEffect");
 			StartCoroutine ("InvincibleEffect");
 		}
 		else if (other.tag == "Teleport")
@@ -186,7 +188,7 @@ public class PlayerManager : HopCharacter
         Material[] newMaterials = meshRenderer.materials;
 
         //Default skin.
-        if (currentItem.skinId == 0 && newMaterials.Length > 1)
+        if (currentItem.skinId == 0)
         {
 
             newMaterials = new Material[] { newMaterials[0] };
@@ -431,6 +433,8 @@ public class PlayerManager : HopCharacter
 			levelManager.ResetCollapsedTutorialPlatforms();
 			transform.localScale = originalScale;
 			characterState = CharacterState.Idle;
+			GetComponent<Renderer>().enabled = true;
+			shadow.SetActive(true);
 
 			fallParticle.Stop ();
 			fallParticle.Clear ();

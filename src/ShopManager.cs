@@ -113,7 +113,6 @@ public class ShopManager : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 	    RectTransform tempTransform;
 		shopImages = new List<RectTransform> ();
 
-		tempTransform = Instantiate (contentPrefab).transform as RectTransform;
 		Vector2 tempVector = offset;
 		Vector2 tempSizeDelta = container.sizeDelta;
 

@@ -108,14 +108,15 @@ public class SocialManager : MonoBehaviour
         shareText2 = shareText2.Replace("X", score.ToString());
         shareText2 = shareText2.Replace("Y", "#");
         string text3 = "" + LocalisationManager.Instance.GetLocalisedString("GameOver.ShareText3") + "?";
+        string url = null;
         #region Android
 #if UNITY_ANDROID
-        string url = "https://play.google.com/store/apps/details?id=" + gameIDAndroid;
+        url = "https://play.google.com/store/apps/details?id=" + gameIDAndroid;
 #endif
         #endregion
         #region iOS
 #if UNITY_IPHONE
-        string url = "https://itunes.apple.com/app/id" + gameIDiOS + "?mt=8";
+        url = "https://itunes.apple.com/app/id" + gameIDiOS + "?mt=8";
 #endif
         #endregion
         string totalText = text + shareText2 + text3;

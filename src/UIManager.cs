@@ -211,9 +211,10 @@ public class UIManager : MonoBehaviour
 
     public void ShowVideoAd()
     {
-        AdManager.ShowVideoAd();
-
-        SaveManager.Coins += 30;
+        if (AdManager.ShowVideoAd())
+        {
+            SaveManager.Coins += 30;
+        }
 
         UpdateGameOver();
     }

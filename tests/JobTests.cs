@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.IO;
+using Heyzap;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
@@ -87,12 +88,15 @@ public class JobTests : SceneTest
     {
         Load();
         scene.level.powerupSpawningChance = 100;
+        scene.level.powerups.RemoveAll(p => p.GetComponent<Podest>());
         Engine.Run(0.5f);
-        Do("click play", "a", "d", "a", "d");
+        Do("click play", "p", "a", "d", "a", "d");
         Assert.True(scene.player.powerUpSlider.activeSelf);
         Assert.Equal(1, SaveManager.Powerup);
         Do("wait 0.5");
         Assert.Contains(scene.player.meshRenderer.material.mainTexture, scene.player.powerUpTextures);
+        // The key's 10 s are over, the pick-up's, taken 2 s later, are not.
+        for (int i = 0; i < 8; i++) Do("a", "d");
         var pyramid = Find<Pyramid>();
         Meet(pyramid);
         Assert.False(pyramid.GetComponent<Renderer>().enabled);
@@ -339,6 +343,10 @@ public class JobTests : SceneTest
         DieByFalling();
         Do("click video");
         Assert.Contains("Ads: rewarded video shown\nAnalytics: event videoAd {crystals: 0}", Output);
+        Assert.Equal(30, SaveManager.Coins);
+        // With no video loaded, a press gives nothing.
+        HZIncentivizedAd.Show();
+        scene.ui.ShowVideoAd();
         Assert.Equal(30, SaveManager.Coins);
         UnityPurchasing.PayForTest("noAds");
         Assert.Contains("Analytics: transaction noAds 0.99 USD", Output);

@@ -209,12 +209,16 @@ public class RuleTests : SceneTest
     }
 
     [Fact]
-    public void ATutorialFallPutsThePlayerBackAtTheLastTriggerer()
+    public void ATutorialFallOrCrushPutsThePlayerBackAtTheLastTriggerer()
     {
         Start(firstRun: true);
         Do("click play", "wait 2", "a", "a", "wait 2");
         Assert.Equal(new Vector3(-2, 1, -1), PlayerAt);
         Assert.Contains("TutorialText2", Screen);
+        Meet(Object.FindObjectOfType(typeof(Pyramid)) as Pyramid);
+        Do("wait 0.5", "d");
+        Assert.True(scene.player.GetComponent<Renderer>().enabled);
+        Assert.Equal(new Vector3(-1, 1, -1), PlayerAt);
     }
 
     [Fact]
